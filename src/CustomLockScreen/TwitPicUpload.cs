@@ -14,6 +14,11 @@ namespace Tools
         private const string TWITPIC_UPLADO_API_URL = "https://twitpic.com/api/upload";
         private const string TWITPIC_UPLOAD_AND_POST_API_URL = "https://twitpic.com/api/uploadAndPost";
 
+        /// <summary>
+        /// The address of TwitPic's upload with an OAuth sign-in
+        /// </summary>
+        public static string UploadUrl = "https://api.twitpic.com/1/upload.xml";
+
         public interface ITwitPicUploadResult
         {
             void OnTwitPicUploadOK(TwitPicResponse response);
@@ -93,7 +98,7 @@ namespace Tools
             string boundary = System.Guid.NewGuid().ToString();
 
             // prepare web request
-            string url = "https://api.twitpic.com/1/upload.xml";
+            string url = UploadUrl;
             var request = (HttpWebRequest)WebRequest.Create(url);
             string charset = "ISO-8859-1";
             request.ContentType = String.Format("multipart/form-data; charset=\"{0}\"; boundary={1}", charset, boundary);

@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Linq;
+using CustomLockScreen;
+using CustomLockScreen.MyBingService;
+using PhoneStandIn;
+using ServerReplacements;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CustomLockScreen.Tests
+{
+    /// <summary>
+    /// Boots the app as the start does: the replacements for TwitPic and Bing, a fresh phone, then the app.
+    /// </summary>
+    public static class Phone
+    {
+        public static readonly string Pictures = Path.Combine(Path.GetTempPath(), "CustomLockScreen.Tests", "bing");
+        public static readonly TwitPicServer TwitPic = new TwitPicServer();
+        public static readonly BingServer Bing = new BingServer(Pictures);
+
+        public static void Start()
+        {
+            Host.Reset();
+            Host.PicturesFolder = Path.Combine(Path.GetTempPath(), "CustomLockScreen.Tests", "saved");
+            TwitterAuthPage.TwitterAuth = null;
+            App.LiveClient = null;
+            Tools.TwitPicUpload.UploadUrl = TwitPic.UploadUrl;
+            BingPortTypeClient.EndpointUrl = Bing.Url;
+            Restart();
+        }
+
+        /// <summary>
+        /// A new start of the app on the same phone.
+        /// </summary>
+        public static void Restart()
+        {
+            Host.Start(() => new App());
+        }
+
+        public static string[] Headers()
+        {
+            return ((Microsoft.Phone.Controls.Panorama)User.Find("PanoramaObject")).Items.Cast<Microsoft.Phone.Controls.PanoramaItem>().Select(i => (string)i.Header).ToArray();
+        }
+    }
+}
