@@ -410,6 +410,7 @@ namespace CustomLockScreen
                     CustomScreen newScreen = serializer.Deserialize(streamReader) as CustomScreen;
 
                     newScreen.RenewImages();
+                    newScreen.standard = false;
 
                     App.screens.Add(newScreen);
                     AddScreen(newScreen, App.screens.Count + ". " + AppResources.Own_template);
