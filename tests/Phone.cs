@@ -39,6 +39,33 @@ namespace CustomLockScreen.Tests
             Host.Start(() => new App());
         }
 
+        /// <summary>
+        /// Opens screen n of the main page in the editor.
+        /// </summary>
+        public static void Edit(int n)
+        {
+            User.Pick("PanoramaObject", n.ToString());
+            User.Tap("PanoramaObject");
+        }
+
+        /// <summary>
+        /// The elements drawn on the editor's screen.
+        /// </summary>
+        public static System.Windows.FrameworkElement[] Drawn()
+        {
+            return User.Children(User.Find("DrawingPannel")).ToArray();
+        }
+
+        /// <summary>
+        /// Changes a touch setting on the settings page, from the editor.
+        /// </summary>
+        public static void Toggle(string setting)
+        {
+            User.Menu("settings");
+            User.Tap(setting);
+            User.Back();
+        }
+
         public static string[] Headers()
         {
             return ((Microsoft.Phone.Controls.Panorama)User.Find("PanoramaObject")).Items.Cast<Microsoft.Phone.Controls.PanoramaItem>().Select(i => (string)i.Header).ToArray();
