@@ -48,6 +48,8 @@ namespace System.Windows.Controls
 
     public class Control : FrameworkElement
     {
+        internal FontFamily font;
+
         public Control()
         {
             FontSize = 20;
@@ -57,10 +59,25 @@ namespace System.Windows.Controls
         public Brush Background { get; set; }
         public Brush Foreground { get; set; }
         public double FontSize { get; set; }
-        public FontFamily FontFamily { get; set; }
         public FontWeight FontWeight { get; set; }
         public FontStyle FontStyle { get; set; }
         public bool IsEnabled { get; set; }
+
+        public FontFamily FontFamily
+        {
+            get { return InheritedFont(this, font); }
+            set { font = value; }
+        }
+
+        /// <summary>
+        /// As in Silverlight, a font not set on an element is its nearest control ancestor's.
+        /// </summary>
+        internal static FontFamily InheritedFont(FrameworkElement element, FontFamily own)
+        {
+            for (var e = element.Parent as FrameworkElement; own == null && e != null; e = e.Parent as FrameworkElement)
+                if (e is Control) own = ((Control)e).font;
+            return own ?? new FontFamily("Portable User Interface");
+        }
 
         public bool Focus()
         {
@@ -129,6 +146,8 @@ namespace System.Windows.Controls
 
     public class TextBlock : FrameworkElement
     {
+        private FontFamily font;
+
         public TextBlock()
         {
             FontSize = 20;
@@ -137,11 +156,16 @@ namespace System.Windows.Controls
         public string Text { get; set; }
         public double FontSize { get; set; }
         public Brush Foreground { get; set; }
-        public FontFamily FontFamily { get; set; }
         public FontWeight FontWeight { get; set; }
         public FontStyle FontStyle { get; set; }
         public TextWrapping TextWrapping { get; set; }
         public TextAlignment TextAlignment { get; set; }
+
+        public FontFamily FontFamily
+        {
+            get { return Control.InheritedFont(this, font); }
+            set { font = value; }
+        }
 
         internal override Size? TextExtent
         {
