@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Media.Imaging;
 using CustomLockScreen;
 using CustomLockScreen.MyBingService;
 using PhoneStandIn;
@@ -19,6 +20,15 @@ namespace CustomLockScreen.Tests
         public static readonly string Pictures = Path.Combine(Path.GetTempPath(), "CustomLockScreen.Tests", "bing");
         public static readonly TwitPicServer TwitPic = new TwitPicServer();
         public static readonly BingServer Bing = new BingServer(Pictures);
+
+        static Phone()
+        {
+            Directory.CreateDirectory(Pictures);
+            for (var i = 1; i <= 14; i++)
+                using (var file = File.Create(Path.Combine(Pictures, "wide background " + i + ".jpg")))
+                    new WriteableBitmap(90, 60).SaveJpeg(file, 90, 60, 0, 90);
+            File.WriteAllText(Path.Combine(Pictures, "broken picture.jpg"), "not a picture");
+        }
 
         public static void Start()
         {

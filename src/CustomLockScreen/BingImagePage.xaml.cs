@@ -119,6 +119,20 @@ namespace CustomLockScreen
             }
         }
 
+        void OnOpened(object sender, RoutedEventArgs e)
+        {
+            var prgLoading = new ProgressIndicator() { IsVisible = false };
+            SystemTray.SetProgressIndicator(this, prgLoading);
+
+            // The picture covers the crop frame, in its middle
+            var src = imgContent.Source as BitmapSource;
+            double koef = Math.Max(cropBorder.Width / src.PixelWidth, cropBorder.Height / src.PixelHeight);
+            imgContent.Width = src.PixelWidth * koef;
+            imgContent.Height = src.PixelHeight * koef;
+            imgContent.Margin = new Thickness((gridContent.ActualWidth - imgContent.Width) / 2, (gridContent.ActualHeight - imgContent.Height) / 2, 0, 0);
+            ApplicationBar.IsVisible = true;
+        }
+
         static private System.Windows.Media.Color replacedColor;
         private static System.Windows.Media.Color MakeTransparent(int x, int y, System.Windows.Media.Color color)
         {
