@@ -53,7 +53,6 @@ namespace System.Windows.Controls
         public Control()
         {
             FontSize = 20;
-            IsEnabled = true;
         }
 
         public Brush Background { get; set; }
@@ -61,7 +60,6 @@ namespace System.Windows.Controls
         public double FontSize { get; set; }
         public FontWeight FontWeight { get; set; }
         public FontStyle FontStyle { get; set; }
-        public bool IsEnabled { get; set; }
 
         public FontFamily FontFamily
         {
@@ -190,11 +188,6 @@ namespace System.Windows.Controls
         {
             if (TextInput != null) TextInput(this, new System.Windows.Input.TextCompositionEventArgs { Text = text, OriginalSource = this });
         }
-    }
-
-    public class PasswordBox : Control
-    {
-        public string Password { get; set; }
     }
 
     public class Image : FrameworkElement
@@ -326,7 +319,6 @@ namespace System.Windows.Controls
 
         public Thickness BorderThickness { get; set; }
         public Brush BorderBrush { get; set; }
-        public Brush Background { get; set; }
 
         public UIElement Child
         {
@@ -441,11 +433,6 @@ namespace System.Windows.Controls
                 if (SelectionChanged != null)
                     SelectionChanged(this, new SelectionChangedEventArgs(removed, new[] { Items[value] }));
             }
-        }
-
-        public object SelectedItem
-        {
-            get { return selectedIndex >= 0 && selectedIndex < Items.Count ? Items[selectedIndex] : null; }
         }
 
         public event SelectionChangedEventHandler SelectionChanged;

@@ -194,7 +194,7 @@ namespace PhoneStandIn
                 return new PhotoResult { TaskResult = TaskResult.Cancel };
             if (!File.Exists(file))
                 return new PhotoResult { TaskResult = TaskResult.None, Error = new FileNotFoundException("No such photo", file) };
-            return new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = new MemoryStream(File.ReadAllBytes(file)), OriginalFileName = file };
+            return new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = new MemoryStream(File.ReadAllBytes(file)) };
         }
 
         /// <summary>

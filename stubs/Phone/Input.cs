@@ -37,13 +37,10 @@ namespace System.Windows.Input
         public bool Handled { get; set; }
         public Point ManipulationOrigin { get; internal set; }
         public ManipulationDelta DeltaManipulation { get; internal set; }
-        public ManipulationDelta CumulativeManipulation { get; internal set; }
     }
 
     public sealed class ManipulationCompletedEventArgs : RoutedEventArgs
     {
-        public bool Handled { get; set; }
-        public ManipulationDelta TotalManipulation { get; internal set; }
     }
 
     public class TextCompositionEventArgs : RoutedEventArgs
@@ -53,12 +50,9 @@ namespace System.Windows.Input
 
     public delegate void TextCompositionEventHandler(object sender, TextCompositionEventArgs e);
 
-    public enum TouchAction { Down = 1, Move = 2, Up = 3 }
-
     public class TouchPoint
     {
         public Point Position { get; internal set; }
-        public TouchAction Action { get; internal set; }
     }
 
     public class TouchPointCollection : Collection<TouchPoint>
@@ -68,12 +62,10 @@ namespace System.Windows.Input
     public sealed class TouchFrameEventArgs : EventArgs
     {
         private readonly IList<Point> screenPoints;
-        private readonly TouchAction action;
 
-        internal TouchFrameEventArgs(IList<Point> screenPoints, TouchAction action)
+        internal TouchFrameEventArgs(IList<Point> screenPoints)
         {
             this.screenPoints = screenPoints;
-            this.action = action;
         }
 
         /// <summary>
@@ -84,7 +76,7 @@ namespace System.Windows.Input
             var origin = PhoneStandIn.User.Origin(relativeTo);
             var points = new TouchPointCollection();
             foreach (var p in screenPoints)
-                points.Add(new TouchPoint { Position = new Point(p.X - origin.X, p.Y - origin.Y), Action = action });
+                points.Add(new TouchPoint { Position = new Point(p.X - origin.X, p.Y - origin.Y) });
             return points;
         }
     }
@@ -95,9 +87,9 @@ namespace System.Windows.Input
     {
         public static event TouchFrameEventHandler FrameReported;
 
-        internal static void Report(IList<Point> screenPoints, TouchAction action)
+        internal static void Report(IList<Point> screenPoints)
         {
-            if (FrameReported != null) FrameReported(null, new TouchFrameEventArgs(screenPoints, action));
+            if (FrameReported != null) FrameReported(null, new TouchFrameEventArgs(screenPoints));
         }
 
         internal static void Reset()
@@ -138,11 +130,6 @@ namespace System.Windows.Navigation
         internal NavigationService(PhoneApplicationFrame frame)
         {
             this.frame = frame;
-        }
-
-        public bool CanGoBack
-        {
-            get { return frame.CanGoBack; }
         }
 
         public bool Navigate(Uri source)

@@ -202,7 +202,6 @@ namespace System.Windows.Media.Imaging
         /// </summary>
         public BitmapImage(Uri uriSource)
         {
-            UriSource = uriSource;
             Host.BeginWork();
             Task.Run(async () =>
             {
@@ -234,8 +233,6 @@ namespace System.Windows.Media.Imaging
                 });
             });
         }
-
-        public Uri UriSource { get; set; }
 
         internal void Watch(Image image)
         {

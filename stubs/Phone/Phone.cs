@@ -199,11 +199,9 @@ namespace Microsoft.Phone.Shell
         public ApplicationBarMenuItem(string text)
         {
             Text = text;
-            IsEnabled = true;
         }
 
         public string Text { get; set; }
-        public bool IsEnabled { get; set; }
 
         public event EventHandler Click;
 
@@ -323,7 +321,6 @@ namespace Microsoft.Phone.Tasks
     public class PhotoResult : TaskEventArgs
     {
         public Stream ChosenPhoto { get; internal set; }
-        public string OriginalFileName { get; internal set; }
     }
 
     /// <summary>

@@ -116,23 +116,14 @@ namespace PhoneStandIn
         }
 
         /// <summary>
-        /// Types into a text box (it gets the focus, its Text, then TextInput) or a password box.
+        /// Types into a text box: it gets the focus, its Text, then TextInput.
         /// </summary>
         public static void Type(string name, string text)
         {
-            var element = Find(name);
-            var password = element as PasswordBox;
-            if (password != null)
-            {
-                password.Password = text;
-            }
-            else
-            {
-                var box = (TextBox)element;
-                box.Focus();
-                box.Text = text;
-                box.RaiseTextInput(text);
-            }
+            var box = (TextBox)Find(name);
+            box.Focus();
+            box.Text = text;
+            box.RaiseTextInput(text);
             Host.Settle();
         }
 
@@ -248,36 +239,35 @@ namespace PhoneStandIn
         private static void Touch(UIElement element, Action whileHeld, bool tap)
         {
             var at = new[] { Centre(element) };
-            System.Windows.Input.Touch.Report(at, TouchAction.Down);
+            System.Windows.Input.Touch.Report(at);
             element.RaiseManipulationStarted(new ManipulationStartedEventArgs { ManipulationOrigin = Relative(element, at[0]), OriginalSource = element });
             whileHeld();
-            System.Windows.Input.Touch.Report(at, TouchAction.Up);
-            element.RaiseManipulationCompleted(new ManipulationCompletedEventArgs { TotalManipulation = new ManipulationDelta(), OriginalSource = element });
+            System.Windows.Input.Touch.Report(at);
+            element.RaiseManipulationCompleted(new ManipulationCompletedEventArgs { OriginalSource = element });
             if (tap) element.RaiseTap();
         }
 
         private static void Gesture(UIElement element, Func<int, Point[]> fingers, Point stepScale)
         {
             var first = fingers(0);
-            System.Windows.Input.Touch.Report(first.Take(1).ToList(), TouchAction.Down);
+            System.Windows.Input.Touch.Report(first.Take(1).ToList());
             var started = new ManipulationStartedEventArgs { ManipulationOrigin = Relative(element, first[0]), OriginalSource = element };
             element.RaiseManipulationStarted(started);
-            System.Windows.Input.Touch.Report(first, TouchAction.Move);
+            System.Windows.Input.Touch.Report(first);
             for (var i = 1; i <= 4 && !started.Completed; i++)
             {
                 var before = fingers(i - 1);
                 var now = fingers(i);
-                System.Windows.Input.Touch.Report(now, TouchAction.Move);
+                System.Windows.Input.Touch.Report(now);
                 element.RaiseManipulationDelta(new ManipulationDeltaEventArgs
                 {
                     ManipulationOrigin = Relative(element, now[0]),
                     DeltaManipulation = new ManipulationDelta { Translation = now.Length == 1 ? new Point(now[0].X - before[0].X, now[0].Y - before[0].Y) : new Point(), Scale = stepScale },
-                    CumulativeManipulation = new ManipulationDelta { Translation = new Point(now[0].X - first[0].X, now[0].Y - first[0].Y) },
                     OriginalSource = element
                 });
             }
-            System.Windows.Input.Touch.Report(fingers(4), TouchAction.Up);
-            element.RaiseManipulationCompleted(new ManipulationCompletedEventArgs { TotalManipulation = new ManipulationDelta(), OriginalSource = element });
+            System.Windows.Input.Touch.Report(fingers(4));
+            element.RaiseManipulationCompleted(new ManipulationCompletedEventArgs { OriginalSource = element });
             Host.Settle();
         }
 

@@ -202,32 +202,17 @@ namespace System.Windows
     }
 
     /// <summary>
-    /// A key to object map; a key it doesn't hold is looked up in the phone's theme.
+    /// The resources of an element or the application; the app adds none, so they are the phone's theme.
     /// </summary>
     public class ResourceDictionary
     {
-        private readonly Dictionary<object, object> items = new Dictionary<object, object>();
-
         public object this[object key]
         {
             get
             {
                 object value;
-                if (items.TryGetValue(key, out value))
-                    return value;
                 return Theme.Resources.TryGetValue(key as string ?? "", out value) ? value : null;
             }
-            set { items[key] = value; }
-        }
-
-        public void Add(object key, object value)
-        {
-            items.Add(key, value);
-        }
-
-        public bool Contains(object key)
-        {
-            return items.ContainsKey(key);
         }
     }
 
@@ -528,11 +513,6 @@ namespace System.Windows
 
     public static class MessageBox
     {
-        public static MessageBoxResult Show(string messageBoxText)
-        {
-            return Show(messageBoxText, "", MessageBoxButton.OK);
-        }
-
         /// <summary>
         /// A box with only OK is dismissed with it; a box with a choice takes the user's next answer, none being
         /// the Back key (Cancel).
@@ -577,9 +557,5 @@ namespace System.Windows.Threading
             Signal.Set();
         }
 
-        public void BeginInvoke(Delegate d, params object[] args)
-        {
-            BeginInvoke(() => d.DynamicInvoke(args));
-        }
     }
 }

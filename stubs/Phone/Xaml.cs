@@ -64,7 +64,6 @@ namespace System.Windows
                     foreach (var item in child.Elements())
                     {
                         if (value is IList) ((IList)value).Add(Create(context, item));
-                        else if (value is ResourceDictionary) ((ResourceDictionary)value).Add((string)item.Attribute(XName.Get("Key", XamlNamespace)), Create(context, item));
                         else property.SetValue(target, Create(context, item));
                     }
                 }
@@ -141,12 +140,7 @@ namespace System.Windows
         private static object Convert(Context context, Type type, string value)
         {
             var key = Extension(value, "StaticResource");
-            if (key != null)
-            {
-                var root = context.Root as FrameworkElement;
-                if (root != null && root.Resources.Contains(key)) return root.Resources[key];
-                return Application.Current.Resources[key];
-            }
+            if (key != null) return Application.Current.Resources[key];
             type = Nullable.GetUnderlyingType(type) ?? type;
             if (type == typeof(string) || type == typeof(object)) return value;
             if (type == typeof(double)) return value == "Auto" ? double.NaN : double.Parse(value, CultureInfo.InvariantCulture);
