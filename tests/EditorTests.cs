@@ -19,15 +19,6 @@ namespace CustomLockScreen.Tests
             return (PlaneProjection)Phone.Drawn()[i].Projection;
         }
 
-        private static string Photo(string name, int width, int height)
-        {
-            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "CustomLockScreen.Tests", name);
-            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
-            using (var stream = File.Create(file))
-                new WriteableBitmap(width, height).SaveJpeg(stream, width, height, 0, 90);
-            return file;
-        }
-
         [Fact]
         public void OpeningAScreenDrawsItsElementsAndLockScreenParts()
         {
@@ -210,7 +201,7 @@ namespace CustomLockScreen.Tests
             Phone.Start();
             Phone.Edit(0);
 
-            User.Photo(Photo("photo.jpg", 480, 800));
+            User.Photo(Phone.Photo("photo.jpg", 480, 800));
             User.Answer(AppResources.MSG_backgroundB1);
             User.AppBar("background");
             Assert.Equal(480, App.screens[0].background.PixelWidth);
@@ -281,7 +272,6 @@ namespace CustomLockScreen.Tests
             User.AppBar("save");
 
             Assert.Equal(AppResources.MSG_save_ok, Host.MessageBoxes.Last().Text);
-            var saved = new WriteableBitmap(1, 1);
             using (var file = File.OpenRead(System.IO.Path.Combine(Host.PicturesFolder, "CustomLockScreen 1.jpg")))
             {
                 var picture = new BitmapImage();

@@ -18,15 +18,6 @@ namespace CustomLockScreen.Tests
             return (Shape)User.Children(User.Find("Shape")).First();
         }
 
-        private static string Photo()
-        {
-            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "CustomLockScreen.Tests", "fill.jpg");
-            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
-            using (var stream = File.Create(file))
-                new WriteableBitmap(64, 48).SaveJpeg(stream, 64, 48, 0, 90);
-            return file;
-        }
-
         [Fact]
         public void TheShapeEditorStoresShapeSizeBorderColourAndPhoto()
         {
@@ -46,7 +37,7 @@ namespace CustomLockScreen.Tests
             Assert.Equal("FFFFFFFF", Host.Page.NavigationContext.QueryString["color"]);
             User.Pick("picker", "FF8000");
             User.AppBar("done");
-            User.Photo(Photo());
+            User.Photo(Phone.Photo("fill.jpg", 64, 48));
             User.AppBar("photo");
             Assert.IsType<ImageBrush>(Edited().Fill);
             Assert.Equal(Visibility.Visible, User.Find("Border").Visibility);

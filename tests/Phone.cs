@@ -23,11 +23,21 @@ namespace CustomLockScreen.Tests
 
         static Phone()
         {
-            Directory.CreateDirectory(Pictures);
             for (var i = 1; i <= 14; i++)
-                using (var file = File.Create(Path.Combine(Pictures, "wide background " + i + ".jpg")))
-                    new WriteableBitmap(90, 60).SaveJpeg(file, 90, 60, 0, 90);
+                Photo(Path.Combine("bing", "wide background " + i + ".jpg"), 90, 60);
             File.WriteAllText(Path.Combine(Pictures, "broken picture.jpg"), "not a picture");
+        }
+
+        /// <summary>
+        /// A blank JPEG of that size in the tests' folder.
+        /// </summary>
+        public static string Photo(string name, int width, int height)
+        {
+            var file = Path.Combine(Path.GetTempPath(), "CustomLockScreen.Tests", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using (var stream = File.Create(file))
+                new WriteableBitmap(width, height).SaveJpeg(stream, width, height, 0, 90);
+            return file;
         }
 
         public static void Start()
