@@ -89,8 +89,9 @@ namespace CustomLockScreen.Tests
             User.ContextMenu(Phone.Drawn()[5], "copy");
             var copy = App.screens[1].elements[12];
             Assert.Equal(new[] { photo.left + 20, photo.top + 20 }, new[] { copy.left, copy.top });
+            Assert.NotNull(copy.sourceFile);
             Assert.NotEqual(photo.sourceFile, copy.sourceFile);
-            Assert.Equal(photo.sourceFile != null, copy.hasSource);
+            Assert.Equal(photo.source.PixelWidth, copy.source.PixelWidth);
             User.ContextMenu(Phone.Drawn()[12], "to the back");
             Assert.Same(copy, App.screens[1].elements[0]);
             Assert.Same(copy, Phone.Drawn()[0].Tag);
