@@ -49,8 +49,8 @@ namespace PhoneStandIn
         }
 
         private static int work;
-        private static readonly ConcurrentQueue<string> answers = new ConcurrentQueue<string>();
-        private static readonly ConcurrentQueue<string> photos = new ConcurrentQueue<string>();
+        internal static readonly ConcurrentQueue<string> Answers = new ConcurrentQueue<string>();
+        internal static readonly ConcurrentQueue<string> Photos = new ConcurrentQueue<string>();
 
         public static readonly Dispatcher Dispatcher = new Dispatcher();
         public static readonly List<ShownMessageBox> MessageBoxes = new List<ShownMessageBox>();
@@ -78,14 +78,13 @@ namespace PhoneStandIn
         /// Starts the app as the phone does at launch: creates it, raises Launching and runs what that asks for
         /// (the first navigation).
         /// </summary>
-        public static Application Start(Func<Application> createApp)
+        public static void Start(Func<Application> createApp)
         {
             SynchronizationContext.SetSynchronizationContext(new UiContext());
             Closed = false;
-            var app = createApp();
+            createApp();
             PhoneApplicationService.Current.RaiseLaunching();
             Settle();
-            return app;
         }
 
         /// <summary>
@@ -112,8 +111,8 @@ namespace PhoneStandIn
             Action ignored;
             while (Dispatcher.Queue.TryDequeue(out ignored)) { }
             string dropped;
-            while (answers.TryDequeue(out dropped)) { }
-            while (photos.TryDequeue(out dropped)) { }
+            while (Answers.TryDequeue(out dropped)) { }
+            while (Photos.TryDequeue(out dropped)) { }
             MessageBoxes.Clear();
             Toasts.Clear();
             Tasks.Clear();
@@ -150,16 +149,6 @@ namespace PhoneStandIn
             Interlocked.Decrement(ref work);
         }
 
-        internal static void Answer(string button)
-        {
-            answers.Enqueue(button);
-        }
-
-        internal static void Photo(string file)
-        {
-            photos.Enqueue(file);
-        }
-
         /// <summary>
         /// Shows a message box; with one button the user closes it with that one, else with their next answer.
         /// </summary>
@@ -167,7 +156,7 @@ namespace PhoneStandIn
         {
             string answer = null;
             if (buttons.Length == 1) answer = buttons[0];
-            else if (answers.TryDequeue(out answer) && Array.IndexOf(buttons, answer) < 0) answer = null;
+            else if (Answers.TryDequeue(out answer) && Array.IndexOf(buttons, answer) < 0) answer = null;
             MessageBoxes.Add(new ShownMessageBox { Caption = caption, Text = text, Buttons = buttons, Answer = answer });
             return answer;
         }
@@ -190,7 +179,7 @@ namespace PhoneStandIn
         internal static PhotoResult NextPhoto()
         {
             string file;
-            if (!photos.TryDequeue(out file))
+            if (!Photos.TryDequeue(out file))
                 return new PhotoResult { TaskResult = TaskResult.Cancel };
             if (!File.Exists(file))
                 return new PhotoResult { TaskResult = TaskResult.None, Error = new FileNotFoundException("No such photo", file) };

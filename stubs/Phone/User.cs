@@ -195,7 +195,7 @@ namespace PhoneStandIn
         /// </summary>
         public static void Answer(string button)
         {
-            Host.Answer(button);
+            Host.Answers.Enqueue(button);
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace PhoneStandIn
         /// </summary>
         public static void Photo(string file)
         {
-            Host.Photo(file);
+            Host.Photos.Enqueue(file);
         }
 
         /// <summary>
