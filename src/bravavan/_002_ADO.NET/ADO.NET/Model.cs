@@ -137,10 +137,15 @@ namespace CustomLockScreen
 
 		public void SaveToHistoryBeforDropBack(CustomElement elem)
 		{
-			history.Add(new HistoryItem { action = HistoryAction.Order, element = elem, index = elements.IndexOf(elem) });
+			SaveToHistoryBeforMove(elem);
 		}
 
 		public void SaveToHistoryBeforDropTop(CustomElement elem)
+		{
+			SaveToHistoryBeforMove(elem);
+		}
+
+		private void SaveToHistoryBeforMove(CustomElement elem)
 		{
 			history.Add(new HistoryItem { action = HistoryAction.Order, element = elem, index = elements.IndexOf(elem) });
 		}
