@@ -19,12 +19,12 @@ namespace PhoneStandIn
     {
         /// <summary>
         /// An element of the page: by x:Name, by "NAME/i/j" (the i-th child of the named element, then its j-th
-        /// child), or by the text it shows.
+        /// child), or by the text it shows (only what is shown: nothing inside a collapsed element).
         /// </summary>
         public static FrameworkElement Find(string nameOrText)
         {
             var parts = nameOrText.Split('/');
-            var found = Host.Page.FindName(parts[0]) as FrameworkElement ?? Walk(Host.Page).FirstOrDefault(e => e.Visibility == Visibility.Visible && Text(e) == parts[0]);
+            var found = Host.Page.FindName(parts[0]) as FrameworkElement ?? Walk(Host.Page, true).FirstOrDefault(e => Text(e) == parts[0]);
             for (var i = 1; found != null && i < parts.Length; i++)
                 found = found.LogicalChildren.ElementAtOrDefault(int.Parse(parts[i], CultureInfo.InvariantCulture));
             if (found == null)
@@ -41,13 +41,15 @@ namespace PhoneStandIn
         }
 
         /// <summary>
-        /// The elements of a tree, depth first.
+        /// The elements of a tree, depth first; when shownOnly, none that is or lies inside a collapsed one.
         /// </summary>
-        public static IEnumerable<FrameworkElement> Walk(FrameworkElement root)
+        public static IEnumerable<FrameworkElement> Walk(FrameworkElement root, bool shownOnly = false)
         {
+            if (shownOnly && root.Visibility != Visibility.Visible)
+                yield break;
             yield return root;
             foreach (var child in root.LogicalChildren)
-                foreach (var e in Walk(child))
+                foreach (var e in Walk(child, shownOnly))
                     yield return e;
         }
 
