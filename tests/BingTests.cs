@@ -48,6 +48,9 @@ namespace CustomLockScreen.Tests
 
             User.Type("tbSearchPattern", "broken");
             Assert.Equal("?", Size(Results().Single()));
+            var box = (TextBox)User.Find("tbSearchPattern");
+            box.Text = "background";
+            box.RaiseTextInput(box.Text);
             User.Type("tbSearchPattern", "zebra");
             Assert.Empty(Results());
             User.Back();

@@ -33,6 +33,7 @@ namespace CustomLockScreen
         CustomScreen _screen;
 
         ImageResult _selectedImage;
+        SearchRequest _pendingRequest;
 
         public bool isSelectedForBackground { get; set; }
         private BingPortTypeClient client = new BingPortTypeClient();
@@ -149,13 +150,15 @@ namespace CustomLockScreen
                 FlurryWP7SDK.Api.LogEvent("BING_SEARCH", ps);
                 var prgLoading = new ProgressIndicator() { IsVisible = true, IsIndeterminate = true, Text = AppResources.BINGSEARCH_searching };
                 SystemTray.SetProgressIndicator(this, prgLoading);
-                client.SearchAsync(request);
+                _pendingRequest = request;
+                client.SearchAsync(request, request);
             }
             catch (Exception ex) { FlurryWP7SDK.Api.LogError("BING_SEARCH_EX", ex); var prgLoading = new ProgressIndicator() { IsVisible = false }; SystemTray.SetProgressIndicator(this, prgLoading); }
         }
 
         void OnSearchCompleted(object sender, SearchCompletedEventArgs e)
         {
+            if (e.UserState != _pendingRequest) return;
             var prgLoading = new ProgressIndicator() { IsVisible = false };
             SystemTray.SetProgressIndicator(this, prgLoading);
             if (e.Error != null)
