@@ -93,6 +93,12 @@ namespace CustomLockScreen.Tests
             User.Answer(AppResources.MSG_share_linkB2);
             User.Menu("share");
             Assert.Equal(Phone.TwitPic.BaseUrl + Phone.TwitPic.Uploads.Last().Id, Assert.IsType<ShareLinkTask>(Host.Tasks.Last()).LinkUri.ToString());
+
+            var result = new Result();
+            TwitPicUpload.UploadPhoto(new byte[] { 1, 2, 3 }, "image/jpeg", "我的锁屏 ✓", "a.jpg", TwitterAuthPage.TwitterAuth, result);
+            for (var clock = Stopwatch.StartNew(); result.Outcome == null && clock.ElapsedMilliseconds < 5000; )
+                Host.Settle();
+            Assert.Equal("我的锁屏 ✓", Phone.TwitPic.Uploads.Last().Fields["message"]);
         }
 
         [Fact]

@@ -157,8 +157,9 @@ namespace Tools
             {
                 sb.AppendLine(sepLine);
                 sb.AppendLine(String.Format("Content-Disposition: form-data; name=\"{0}\"", "message"));
+                sb.AppendLine("Content-Type: text/plain; charset=utf-8");
                 sb.AppendLine();
-                sb.AppendLine(tweetMessage);
+                sb.AppendLine(Encoding.GetEncoding(charset).GetString(Encoding.UTF8.GetBytes(tweetMessage)));
             }
           
 
@@ -215,8 +216,9 @@ namespace Tools
             {
                 sb.AppendLine(sepLine);
                 sb.AppendLine(String.Format("Content-Disposition: form-data; name=\"{0}\"", "message"));
+                sb.AppendLine("Content-Type: text/plain; charset=utf-8");
                 sb.AppendLine();
-                sb.AppendLine(tweetMessage);
+                sb.AppendLine(Encoding.GetEncoding(charset).GetString(Encoding.UTF8.GetBytes(tweetMessage)));
             }
           
 

@@ -71,7 +71,7 @@ namespace ServerReplacements
         }
 
         /// <summary>
-        /// The parts of a multipart body by their names; lines may end in CRLF or LF.
+        /// The parts of a multipart body by their names, text in the charset its part names; lines may end in CRLF or LF.
         /// </summary>
         private static Dictionary<string, string> ParseMultipart(string body, string boundary)
         {
@@ -82,7 +82,8 @@ namespace ServerReplacements
                 if (!split.Success) continue;
                 var name = Regex.Match(part.Substring(0, split.Index), "name=\"([^\"]*)\"");
                 if (!name.Success) continue;
-                parts[name.Groups[1].Value] = part.Substring(split.Index + split.Length);
+                var value = part.Substring(split.Index + split.Length);
+                parts[name.Groups[1].Value] = Regex.IsMatch(part.Substring(0, split.Index), "charset=\"?utf-8", RegexOptions.IgnoreCase) ? Encoding.UTF8.GetString(Latin1.GetBytes(value)) : value;
             }
             return parts;
         }
