@@ -80,10 +80,11 @@ namespace ServerReplacements
             {
                 var split = Regex.Match(part, "\r?\n\r?\n");
                 if (!split.Success) continue;
-                var name = Regex.Match(part.Substring(0, split.Index), "name=\"([^\"]*)\"");
+                var head = part.Substring(0, split.Index);
+                var name = Regex.Match(head, "name=\"([^\"]*)\"");
                 if (!name.Success) continue;
                 var value = part.Substring(split.Index + split.Length);
-                parts[name.Groups[1].Value] = Regex.IsMatch(part.Substring(0, split.Index), "charset=\"?utf-8", RegexOptions.IgnoreCase) ? Encoding.UTF8.GetString(Latin1.GetBytes(value)) : value;
+                parts[name.Groups[1].Value] = Regex.IsMatch(head, "charset=\"?utf-8", RegexOptions.IgnoreCase) ? Encoding.UTF8.GetString(Latin1.GetBytes(value)) : value;
             }
             return parts;
         }
