@@ -189,7 +189,7 @@ namespace CustomLockScreen
 			TextBlock.Foreground = new SolidColorBrush(color);
 		}
 
-		public void OnPickerResultColor(FontFamily fontFamily)
+		public void OnPickerResultFont(FontFamily fontFamily)
 		{
 			TextBlock.FontFamily = fontFamily;
 		}

@@ -43,14 +43,14 @@ namespace CustomLockScreen
         {
             if ((e.Content is IFontPickerResult) && (this._needSave))
             {
-                (e.Content as IFontPickerResult).OnPickerResultColor(this.selectedFont);
+                (e.Content as IFontPickerResult).OnPickerResultFont(this.selectedFont);
             }
             base.OnNavigatedFrom(e);
         }
 
         public interface IFontPickerResult
         {
-            void OnPickerResultColor(FontFamily fontFamily);
+            void OnPickerResultFont(FontFamily fontFamily);
         }
 
         private static ObservableCollection<FontFamily> GetFontFamilies()

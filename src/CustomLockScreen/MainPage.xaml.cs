@@ -91,31 +91,31 @@ namespace CustomLockScreen
             Uri uri = new Uri("/CustomLockScreen;component/Images/userphoto.jpg", UriKind.Relative);
 
             StreamResourceInfo resource = Application.GetResourceStream(uri);
-            BitmapImage playerAwardImage = new BitmapImage();
-            playerAwardImage.SetSource(resource.Stream);
+            BitmapImage userPhoto = new BitmapImage();
+            userPhoto.SetSource(resource.Stream);
 
             // Beispiel 1
             screen = new CustomScreen();
             screen.standard = true;
-            CustomElement cur1 = new CustomElement(CustomElement.CustomElementType.Rect, 23, 30, 173, 173, 2, null);
-            cur1.rotation3Dy = -20;
-            screen.elements.Add(cur1);
+            CustomElement element = new CustomElement(CustomElement.CustomElementType.Rect, 23, 30, 173, 173, 2, null);
+            element.rotation3Dy = -20;
+            screen.elements.Add(element);
 
-            cur1 = new CustomElement(CustomElement.CustomElementType.Rect, 278, 30, 173, 173, 2, playerAwardImage);
-            cur1.rotation3Dy = 40;
-            screen.elements.Add(cur1);
+            element = new CustomElement(CustomElement.CustomElementType.Rect, 278, 30, 173, 173, 2, userPhoto);
+            element.rotation3Dy = 40;
+            screen.elements.Add(element);
 
-            cur1 = new CustomElement(CustomElement.CustomElementType.Rect, 23, 215, 173, 173, 2, playerAwardImage);
-            cur1.rotation3Dy = -20;
-            screen.elements.Add(cur1);
+            element = new CustomElement(CustomElement.CustomElementType.Rect, 23, 215, 173, 173, 2, userPhoto);
+            element.rotation3Dy = -20;
+            screen.elements.Add(element);
 
-            cur1 = new CustomElement(CustomElement.CustomElementType.Rect, 278, 215, 173, 173, 2, null);
-            cur1.rotation3Dy = 40;
-            screen.elements.Add(cur1);
+            element = new CustomElement(CustomElement.CustomElementType.Rect, 278, 215, 173, 173, 2, null);
+            element.rotation3Dy = 40;
+            screen.elements.Add(element);
 
-            cur1 = new CustomElement(CustomElement.CustomElementType.Rect, 20, 400, 440, 80, 2, null);
-            cur1.rotation3Dx = -60;
-            screen.elements.Add(cur1);
+            element = new CustomElement(CustomElement.CustomElementType.Rect, 20, 400, 440, 80, 2, null);
+            element.rotation3Dx = -60;
+            screen.elements.Add(element);
 
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 723, 440, 40, 2, null));
 
@@ -138,13 +138,13 @@ namespace CustomLockScreen
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 132, 68, 64, 64, 2, null));
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 242, 68, 64, 64, 2, null));
 
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 100, 200, 100, 200, 5, 45, playerAwardImage));
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 210, 150, 100, 200, 5, 0, playerAwardImage));
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 320, 200, 100, 200, 5, -45, playerAwardImage));
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 370, 310, 100, 200, 5, -90, playerAwardImage));
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 320, 420, 100, 200, 5, -135, playerAwardImage));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 100, 200, 100, 200, 5, 45, userPhoto));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 210, 150, 100, 200, 5, 0, userPhoto));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 320, 200, 100, 200, 5, -45, userPhoto));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 370, 310, 100, 200, 5, -90, userPhoto));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 320, 420, 100, 200, 5, -135, userPhoto));
 
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 190, 330, 150, 150, 5, 0, playerAwardImage));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 190, 330, 150, 150, 5, 0, userPhoto));
 
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 12, 714, 456, 57, 2, null));
 
@@ -159,8 +159,8 @@ namespace CustomLockScreen
 
             screen.standard = true;
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 30, 173, 173, 2, null));
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 205, 30, 173, 173, 2, playerAwardImage));
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 215, 173, 173, 2, playerAwardImage));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 205, 30, 173, 173, 2, userPhoto));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 215, 173, 173, 2, userPhoto));
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 205, 215, 173, 173, 2, null));
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 400, 358, 80, 2, null));
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 723, 358, 40, 2, null));
@@ -179,14 +179,14 @@ namespace CustomLockScreen
             
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 40, 363, 173, 2, null));
 
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 230, 173, 173, 2, playerAwardImage));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 230, 173, 173, 2, userPhoto));
 
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 210, 230, 173, 80, 2, null));
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 210, 324, 173, 80, 2, null));
 
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 210, 420, 81, 81, 2, playerAwardImage)); screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 303, 420, 80, 81, 2, playerAwardImage));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 210, 420, 81, 81, 2, userPhoto)); screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 303, 420, 80, 81, 2, userPhoto));
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 303, 513, 80, 35, 2, null));
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 348, 558, 34, 35, 2, playerAwardImage));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 348, 558, 34, 35, 2, userPhoto));
 
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 12, 714, 363, 57, 2, null));
 
@@ -206,15 +206,15 @@ namespace CustomLockScreen
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 132, 68, 64, 64, 2, null));
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Ellipse, 242, 68, 64, 64, 2, null));
 
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 400, 85, 80, 685, 2, playerAwardImage));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 400, 85, 80, 685, 2, userPhoto));
 
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 230, 173, 173, 2, playerAwardImage));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 20, 230, 173, 173, 2, userPhoto));
 
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 210, 230, 173, 80, 2, null));
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 210, 324, 173, 80, 2, null));
 
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 210, 420, 81, 81, 2, playerAwardImage));
-            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 303, 420, 80, 81, 2, playerAwardImage));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 210, 420, 81, 81, 2, userPhoto));
+            screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 303, 420, 80, 81, 2, userPhoto));
 
             screen.elements.Add(new CustomElement(CustomElement.CustomElementType.Rect, 12, 714, 363, 57, 2, null));
 
@@ -363,9 +363,9 @@ namespace CustomLockScreen
                     // lädt das Bild mit der später die Userbilder geladen werden
                     Uri uri = new Uri("/CustomLockScreen;component/Images/blank.jpg", UriKind.Relative);
                     StreamResourceInfo resource = Application.GetResourceStream(uri);
-                    BitmapImage playerAwardImage = new BitmapImage();
-                    playerAwardImage.SetSource(resource.Stream);
-                    newScreen.preview = playerAwardImage;
+                    BitmapImage blankImage = new BitmapImage();
+                    blankImage.SetSource(resource.Stream);
+                    newScreen.preview = blankImage;
                     AddScreen(newScreen, "1. " + AppResources.Blank_template);
                 }
             }

@@ -11,7 +11,7 @@ namespace Tools
     public class TwitPicUpload
     {
         private const string TWITPIC_KEY = "YOUR_TWITPIC_API_KEY";
-        private const string TWITPIC_UPLADO_API_URL = "https://twitpic.com/api/upload";
+        private const string TWITPIC_UPLOAD_API_URL = "https://twitpic.com/api/upload";
         private const string TWITPIC_UPLOAD_AND_POST_API_URL = "https://twitpic.com/api/uploadAndPost";
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace Tools
             }
         }
 
-        private class AsyncTwicPicData
+        private class AsyncTwitPicData
         {
             public HttpWebRequest request;
             public ITwitPicUploadResult callback;
@@ -165,7 +165,7 @@ namespace Tools
 
             sb.AppendLine(endLine);
 
-            AsyncTwicPicData data = new AsyncTwicPicData { _contentRequestBytes = Encoding.GetEncoding(charset).GetBytes(sb.ToString()), request = request, callback=callback };
+            AsyncTwitPicData data = new AsyncTwitPicData { _contentRequestBytes = Encoding.GetEncoding(charset).GetBytes(sb.ToString()), request = request, callback=callback };
 
             request.BeginGetRequestStream(new AsyncCallback(GetRequestStreamCallback), data);
         }
@@ -176,7 +176,7 @@ namespace Tools
             string boundary = System.Guid.NewGuid().ToString();
 
             // prepare web request
-            string url = String.IsNullOrEmpty(tweetMessage)?TWITPIC_UPLADO_API_URL: TWITPIC_UPLOAD_AND_POST_API_URL;
+            string url = String.IsNullOrEmpty(tweetMessage)?TWITPIC_UPLOAD_API_URL: TWITPIC_UPLOAD_AND_POST_API_URL;
             var request = (HttpWebRequest)WebRequest.Create(url);
             string charset = "iso-8859-1";
             request.ContentType = String.Format("multipart/form-data; boundary={0}", boundary);
@@ -224,14 +224,14 @@ namespace Tools
 
             sb.AppendLine(endLine);
 
-            AsyncTwicPicData data = new AsyncTwicPicData { _contentRequestBytes = Encoding.GetEncoding(charset).GetBytes(sb.ToString()), request = request, callback=callback};
+            AsyncTwitPicData data = new AsyncTwitPicData { _contentRequestBytes = Encoding.GetEncoding(charset).GetBytes(sb.ToString()), request = request, callback=callback};
 
             request.BeginGetRequestStream(new AsyncCallback(GetRequestStreamCallback), data);
         }
 
         private static void GetRequestStreamCallback(IAsyncResult asynchronousResult)
         {
-            AsyncTwicPicData data = (AsyncTwicPicData)asynchronousResult.AsyncState;
+            AsyncTwitPicData data = (AsyncTwitPicData)asynchronousResult.AsyncState;
 
             try
             {
@@ -253,7 +253,7 @@ namespace Tools
 
         private static void GetResponseCallback(IAsyncResult asynchronousResult)
         {
-            AsyncTwicPicData data = (AsyncTwicPicData)asynchronousResult.AsyncState;
+            AsyncTwitPicData data = (AsyncTwitPicData)asynchronousResult.AsyncState;
             try
             {
                 HttpWebRequest request = data.request;
@@ -270,17 +270,17 @@ namespace Tools
                 streamRead.Close();
                 response.Close();
 
-                var resTwicPic = RSPXMLParser(responseString);
+                var resTwitPic = RSPXMLParser(responseString);
 
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
                 {
-                    if (resTwicPic.Status)
+                    if (resTwitPic.Status)
                     {
-                        data.callback.OnTwitPicUploadOK(resTwicPic);
+                        data.callback.OnTwitPicUploadOK(resTwitPic);
                     }
                     else
                     {
-                        data.callback.OnTwitPicUploadError(resTwicPic);
+                        data.callback.OnTwitPicUploadError(resTwitPic);
                     }
                 });
             }
