@@ -124,10 +124,9 @@ namespace CustomLockScreen
                     {
                         var bmp = new BitmapImage();
                         bmp.SetSource(args.ChosenPhoto);
-                        var src = bmp as BitmapSource;
-                        _screen.background = src;
+                        _screen.background = bmp;
                         var brush = new ImageBrush();
-                        brush.ImageSource = src;
+                        brush.ImageSource = bmp;
                         brush.Stretch = Stretch.UniformToFill;
                         DrawingPannel.Background = brush;
                     }
@@ -1379,7 +1378,7 @@ namespace CustomLockScreen
                 return;
 
             _element.Opacity = e.NewValue;
-            (_element.Tag as CustomElement).opacity = (Double)e.NewValue;
+            (_element.Tag as CustomElement).opacity = e.NewValue;
         }
 
         private void OnEndOpacityEdit(Object sender, RoutedEventArgs e)
@@ -1395,8 +1394,8 @@ namespace CustomLockScreen
             if (!(_element.Tag is CustomElement))
                 return;
 
-            (_element.Projection as PlaneProjection).RotationX = (Double)e.NewValue;
-            (_element.Tag as CustomElement).rotation3Dx = (Double)e.NewValue;
+            (_element.Projection as PlaneProjection).RotationX = e.NewValue;
+            (_element.Tag as CustomElement).rotation3Dx = e.NewValue;
         }
         private void On3D2Changed(Object sender, RoutedPropertyChangedEventArgs<Double> e)
         {
@@ -1406,8 +1405,8 @@ namespace CustomLockScreen
             if (!(_element.Tag is CustomElement))
                 return;
 
-            (_element.Projection as PlaneProjection).RotationY = (Double)e.NewValue;
-            (_element.Tag as CustomElement).rotation3Dy = (Double)e.NewValue;
+            (_element.Projection as PlaneProjection).RotationY = e.NewValue;
+            (_element.Tag as CustomElement).rotation3Dy = e.NewValue;
         }
         private void On3D3Changed(Object sender, RoutedPropertyChangedEventArgs<Double> e)
         {
@@ -1417,8 +1416,8 @@ namespace CustomLockScreen
             if (!(_element.Tag is CustomElement))
                 return;
 
-            (_element.Projection as PlaneProjection).RotationZ = (Double)e.NewValue;
-            (_element.Tag as CustomElement).rotation = (Double)e.NewValue;
+            (_element.Projection as PlaneProjection).RotationZ = e.NewValue;
+            (_element.Tag as CustomElement).rotation = e.NewValue;
         }
         private void OnEnd3DEdit(Object sender, RoutedEventArgs e)
         {

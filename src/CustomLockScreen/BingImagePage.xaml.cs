@@ -55,7 +55,7 @@ namespace CustomLockScreen
         protected override void OnNavigatedTo(NavigationEventArgs args)
         {
             FlurryWP7SDK.Api.LogPageView();
-            var linkData = (IDictionary<string, string>)NavigationContext.QueryString;
+            var linkData = NavigationContext.QueryString;
             if (linkData.ContainsKey("frame"))
             {
                 isForFrame = true;
@@ -234,8 +234,7 @@ namespace CustomLockScreen
                 }
                 else
                 {
-                    var p = touchPoints[0].Position;
-                    var s = Math.Abs(p.X - touchPoints[1].Position.X) + Math.Abs(touchPoints[0].Position.Y - touchPoints[1].Position.Y);
+                    var s = Math.Abs(touchPoints[0].Position.X - touchPoints[1].Position.X) + Math.Abs(touchPoints[0].Position.Y - touchPoints[1].Position.Y);
                     zoomKoef = s / sAtStart;
                 }
             }

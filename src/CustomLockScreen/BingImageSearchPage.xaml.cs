@@ -64,7 +64,7 @@ namespace CustomLockScreen
             }
             if (_screen == null)
             {
-                var linkData = (IDictionary<string, string>)NavigationContext.QueryString;
+                var linkData = NavigationContext.QueryString;
                 if (linkData.ContainsKey("Screen"))
                 {
                     _screenIndex = Int32.Parse(linkData["Screen"]);

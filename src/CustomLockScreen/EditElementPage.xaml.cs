@@ -121,11 +121,11 @@ namespace CustomLockScreen
                 _element.Fill = _element.Stroke = Resources["PhoneAccentBrush"] as Brush;
             }
             
-            double scaleFactor = (double)_screen.width / (double)Application.Current.RootVisual.RenderSize.Width;
-            Shape.Width = (int)((double)_elementObject.width / scaleFactor);
-            Shape.Height = (int)((double)_elementObject.height / scaleFactor);
+            double scaleFactor = _screen.width / Application.Current.RootVisual.RenderSize.Width;
+            Shape.Width = (int)(_elementObject.width / scaleFactor);
+            Shape.Height = (int)(_elementObject.height / scaleFactor);
             _element.StrokeThickness = _elementObject.border / scaleFactor;
-            Border.Value = (double)_elementObject.border;
+            Border.Value = _elementObject.border;
             Border.Maximum = (int)(50.0 * scaleFactor);
             
             if (_elementObject.hasSource)
@@ -170,7 +170,7 @@ namespace CustomLockScreen
             try
             {
                 _screen.SaveToHistoryBeforEdit(_elementObject, true);
-                double scaleFactor = (double)_screen.width / (double)Application.Current.RootVisual.RenderSize.Width;
+                double scaleFactor = _screen.width / Application.Current.RootVisual.RenderSize.Width;
                 int height = (int)(Shape.Height * scaleFactor);
                 int width = (int)(Shape.Width * scaleFactor);
 
@@ -237,7 +237,7 @@ namespace CustomLockScreen
             else
             {
                 photoChooser.ShowCamera = true;
-                double scaleFactor = (double)_screen.width / (double)Application.Current.RootVisual.RenderSize.Width;
+                double scaleFactor = _screen.width / Application.Current.RootVisual.RenderSize.Width;
                 photoChooser.PixelHeight = (int)(Shape.Height * scaleFactor);
                 photoChooser.PixelWidth = (int)(Shape.Width * scaleFactor);
                 try
@@ -336,7 +336,7 @@ namespace CustomLockScreen
 
         protected void UpdateSizeText()
         {
-            double scaleFactor = (double)_screen.width / (double)Application.Current.RootVisual.RenderSize.Width;
+            double scaleFactor = _screen.width / Application.Current.RootVisual.RenderSize.Width;
             SizeHeight.Text = ((int)(Shape.Height * scaleFactor)).ToString();
             SizeWidth.Text = ((int)(Shape.Width * scaleFactor)).ToString();
         }
@@ -386,7 +386,7 @@ namespace CustomLockScreen
         {
             if (_element != null)
             {
-                double scaleFactor = (double)_screen.width / (double)Application.Current.RootVisual.RenderSize.Width;
+                double scaleFactor = _screen.width / Application.Current.RootVisual.RenderSize.Width;
                 _element.StrokeThickness = (int)(e.NewValue / scaleFactor);
                 SizeBorder.Text = ((int)e.NewValue).ToString();
             }

@@ -328,7 +328,7 @@ namespace CustomLockScreen
             if (App.screens.Count > 0 && PanoramaObject.SelectedIndex < App.screens.Count)
             {
 
-                FlurryWP7SDK.Api.LogEvent("DELETE", (List<Parameter>)null);
+                FlurryWP7SDK.Api.LogEvent("DELETE", null);
                 // löscht den Screen aus dem Isolated Storage und löscht ihn aus der Liste der 
                 // vorhandenen Screens
                 try
@@ -375,7 +375,7 @@ namespace CustomLockScreen
         {
             App.SaveData();
 
-            FlurryWP7SDK.Api.LogEvent("ADDNEW", (List<Parameter>)null);
+            FlurryWP7SDK.Api.LogEvent("ADDNEW", null);
 
             CustomScreen newScreen = new CustomScreen();
             App.screens.Add(newScreen);
@@ -389,7 +389,7 @@ namespace CustomLockScreen
         {
             App.SaveData();
 
-            FlurryWP7SDK.Api.LogEvent("COPY", (List<Parameter>)null);
+            FlurryWP7SDK.Api.LogEvent("COPY", null);
 
             MemoryStream memoryStream = new MemoryStream();
             StreamWriter streamWriter = new StreamWriter(memoryStream);
@@ -441,7 +441,7 @@ namespace CustomLockScreen
 
         void OnInfo(object sender, EventArgs e)
         {
-            FlurryWP7SDK.Api.LogEvent("INFO", (List<Parameter>)null);
+            FlurryWP7SDK.Api.LogEvent("INFO", null);
             NavigationService.Navigate(new Uri("/InfoPage.xaml", UriKind.Relative));
         }
 

@@ -112,12 +112,11 @@ namespace Tools
             // Media
             sb.AppendLine(sepLine);
 
-            string contentType = ContentType;
             string headerMedia = String.Format("Content-Disposition: file; name=\"{0}\"; filename=\"{1}\"", "media", filename);
             string binData = Encoding.GetEncoding(charset).GetString(binaryImageData, 0, binaryImageData.Length);
 
             sb.AppendLine(headerMedia);
-            sb.AppendLine(string.Format("Content-Type: {0}", contentType));
+            sb.AppendLine(string.Format("Content-Type: {0}", ContentType));
             sb.AppendLine();
             sb.AppendLine(binData);
 
@@ -190,12 +189,11 @@ namespace Tools
             // Media
             sb.AppendLine(sepLine);
 
-            string contentType = ContentType;
             string headerMedia = String.Format("Content-Disposition: file; name=\"{0}\"; filename=\"{1}\"", "media", filename);
             string binData = Encoding.GetEncoding(charset).GetString(binaryImageData, 0, binaryImageData.Length);
 
             sb.AppendLine(headerMedia);
-            sb.AppendLine(string.Format("Content-Type: {0}", contentType));
+            sb.AppendLine(string.Format("Content-Type: {0}", ContentType));
             sb.AppendLine();
             sb.AppendLine(binData);
 
