@@ -48,6 +48,18 @@ namespace CustomLockScreen.Tests
             }
         }
 
+        /// <summary>
+        /// Uploads a small picture with the message and gives what the callback heard (at most five seconds).
+        /// </summary>
+        private static string Upload(string message, OAuthTwitter auth)
+        {
+            var result = new Result();
+            TwitPicUpload.UploadPhoto(new byte[] { 1, 2, 3 }, "image/jpeg", message, "a.jpg", auth, result);
+            for (var clock = Stopwatch.StartNew(); result.Outcome == null && clock.ElapsedMilliseconds < 5000; )
+                Host.Settle();
+            return result.Outcome;
+        }
+
         [Fact]
         public void SharingSignsInToTwitterFirstThenUploads()
         {
@@ -94,10 +106,7 @@ namespace CustomLockScreen.Tests
             User.Menu("share");
             Assert.Equal(Phone.TwitPic.BaseUrl + Phone.TwitPic.Uploads.Last().Id, Assert.IsType<ShareLinkTask>(Host.Tasks.Last()).LinkUri.ToString());
 
-            var result = new Result();
-            TwitPicUpload.UploadPhoto(new byte[] { 1, 2, 3 }, "image/jpeg", "我的锁屏 ✓", "a.jpg", TwitterAuthPage.TwitterAuth, result);
-            for (var clock = Stopwatch.StartNew(); result.Outcome == null && clock.ElapsedMilliseconds < 5000; )
-                Host.Settle();
+            Upload("我的锁屏 ✓", TwitterAuthPage.TwitterAuth);
             Assert.Equal("我的锁屏 ✓", Phone.TwitPic.Uploads.Last().Fields["message"]);
         }
 
@@ -136,12 +145,7 @@ namespace CustomLockScreen.Tests
                 foreach (var answer in answers)
                 {
                     server.Answer = answer.Key;
-                    var result = new Result();
-                    TwitPicUpload.UploadPhoto(new byte[] { 1, 2, 3 }, "image/jpeg", "hi", "a.jpg", auth, result);
-                    var clock = Stopwatch.StartNew();
-                    while (result.Outcome == null && clock.ElapsedMilliseconds < 5000)
-                        Host.Settle();
-                    Assert.Equal(answer.Value, result.Outcome);
+                    Assert.Equal(answer.Value, Upload("hi", auth));
                 }
             }
         }
