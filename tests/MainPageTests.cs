@@ -144,6 +144,7 @@ namespace CustomLockScreen.Tests
 
             Assert.Equal(10, App.screens.Count);
             Assert.All(App.screens, s => Assert.True(s.standard));
+            Assert.Equal(Enumerable.Range(1, 10).Select(n => n + ". " + AppResources.Standard_template), Phone.Headers());
         }
 
         [Fact]

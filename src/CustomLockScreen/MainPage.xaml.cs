@@ -92,7 +92,8 @@ namespace CustomLockScreen
 
             StreamResourceInfo resource = Application.GetResourceStream(uri);
             BitmapImage userPhoto = new BitmapImage();
-            userPhoto.SetSource(resource.Stream);
+            using (resource.Stream)
+                userPhoto.SetSource(resource.Stream);
 
             // Beispiel 1
             screen = new CustomScreen();
@@ -124,7 +125,7 @@ namespace CustomLockScreen
             // fügt es in die Liste aller Screens
             App.screens.Add(screen);
 
-            AddScreen(screen, "1. " + AppResources.Standard_template);
+            AddScreen(screen, App.screens.Count + ". " + AppResources.Standard_template);
 
             // Beispiel 2
             screen = new CustomScreen();
@@ -151,7 +152,7 @@ namespace CustomLockScreen
             // fügt es in die Liste aller Screens
             App.screens.Add(screen);
 
-            AddScreen(screen, "2. " + AppResources.Standard_template);
+            AddScreen(screen, App.screens.Count + ". " + AppResources.Standard_template);
 
 
             // Beispiel 3
@@ -170,7 +171,7 @@ namespace CustomLockScreen
             // fügt es in die Liste aller Screens
             App.screens.Add(screen);
 
-            AddScreen(screen, "3. " + AppResources.Standard_template);
+            AddScreen(screen, App.screens.Count + ". " + AppResources.Standard_template);
 
             // Beispiel 4
             screen = new CustomScreen();
@@ -195,7 +196,7 @@ namespace CustomLockScreen
             // fügt es in die Liste aller Screens
             App.screens.Add(screen);
 
-            AddScreen(screen, "4. " + AppResources.Standard_template);
+            AddScreen(screen, App.screens.Count + ". " + AppResources.Standard_template);
 
 
             // Beispiel 5
@@ -223,7 +224,7 @@ namespace CustomLockScreen
             // fügt es in die Liste aller Screens
             App.screens.Add(screen);
 
-            AddScreen(screen, "5. " + AppResources.Standard_template);
+            AddScreen(screen, App.screens.Count + ". " + AppResources.Standard_template);
 
         }
         
@@ -313,7 +314,8 @@ namespace CustomLockScreen
                 Uri uri = new Uri("/CustomLockScreen;component/Images/not_opened.jpg", UriKind.Relative);
                 StreamResourceInfo resource = Application.GetResourceStream(uri);
                 BitmapImage src = new BitmapImage();
-                src.SetSource(resource.Stream);
+                using (resource.Stream)
+                    src.SetSource(resource.Stream);
                 image.Source = src;
             }
             
@@ -364,7 +366,8 @@ namespace CustomLockScreen
                     Uri uri = new Uri("/CustomLockScreen;component/Images/blank.jpg", UriKind.Relative);
                     StreamResourceInfo resource = Application.GetResourceStream(uri);
                     BitmapImage blankImage = new BitmapImage();
-                    blankImage.SetSource(resource.Stream);
+                    using (resource.Stream)
+                        blankImage.SetSource(resource.Stream);
                     newScreen.preview = blankImage;
                     AddScreen(newScreen, "1. " + AppResources.Blank_template);
                 }
@@ -418,9 +421,10 @@ namespace CustomLockScreen
                     FlurryWP7SDK.Api.LogEvent("EDIT");
                     NavigationService.Navigate(new Uri("/EditPage.xaml" + String.Format("?Screen={0}", (App.screens.Count - 1)), UriKind.Relative));
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    FlurryWP7SDK.Api.LogError("COPY_EX", ex);
+                    MessageBox.Show(AppResources.MSG_save_ex, AppResources.MSG_save_exCAP, MessageBoxButton.OK);
                 }
                 finally
                 {
