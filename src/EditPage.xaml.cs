@@ -386,7 +386,7 @@ namespace CustomLockScreen
                 var progress = new ProgressIndicator { IsVisible = true, IsIndeterminate = true, Text = AppResources.EDIT_uploading };
                 SystemTray.SetProgressIndicator(this, progress);
 
-                Tools.TwitPicUpload.UploadPhoto(ms.GetBuffer(), "image/jpeg", AppResources.MSG_share_twitpic+" http://windowsphone.com/s?appid=00000000-0000-0000-0000-000000000000",AppResources.MSG_share_twitpicCAP, TwitterAuthPage.TwitterAuth, this); 
+                Tools.TwitPicUpload.UploadPhoto(ms.ToArray(), "image/jpeg", AppResources.MSG_share_twitpic+" http://windowsphone.com/s?appid=00000000-0000-0000-0000-000000000000",AppResources.MSG_share_twitpicCAP, TwitterAuthPage.TwitterAuth, this); 
 
                 ms.Close();
                 
@@ -513,6 +513,7 @@ namespace CustomLockScreen
             else
             {
                 _screen.background = null;
+                _screen.backgroundColor = Colors.Black;
                 DrawingPannel.Background = new SolidColorBrush(Colors.Black);
             }
         }
@@ -614,7 +615,11 @@ namespace CustomLockScreen
                                 _screen.SaveToHistoryAfterAdd(newElem);                                
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception ex)
+                        {
+                            Api.LogError("COPYELEM_EX", ex);
+                            MessageBox.Show(AppResources.MSG_element_save_ex, AppResources.MSG_element_save_exCAP, MessageBoxButton.OK);
+                        }
                         finally
                         {
                             sr.Close();

@@ -238,6 +238,12 @@ namespace CustomLockScreen.Tests
 
             Assert.Equal(Color.FromArgb(0xFF, 0x20, 0x40, 0x60), App.screens[0].backgroundColor);
             Assert.Equal(App.screens[0].backgroundColor, ((SolidColorBrush)((Grid)User.Find("DrawingPannel")).Background).Color);
+
+            User.Photo(Phone.Photo("photo.jpg", 480, 800));
+            User.Answer(AppResources.MSG_backgroundB1);
+            User.AppBar("background");
+            User.AppBar("background");
+            Assert.Equal(Colors.Black, App.screens[0].backgroundColor);
         }
 
         [Fact]

@@ -95,6 +95,7 @@ namespace CustomLockScreen.Tests
             var url = Phone.TwitPic.BaseUrl + upload.Id;
             using (var client = new HttpClient())
                 Assert.Equal(upload.Media, client.GetByteArrayAsync(url).Result);
+            Assert.Equal(new byte[] { 0xFF, 0xD9 }, upload.Media.Skip(upload.Media.Length - 2));
             Assert.Contains(url, Host.MessageBoxes.Single(b => b.Text.StartsWith(AppResources.MSG_upload_ok1)).Text);
             Assert.Contains(url, Assert.IsType<EmailComposeTask>(Host.Tasks.Last()).Body);
             Assert.Equal(AppResources.MSG_save_ok, Host.MessageBoxes.First().Text);
