@@ -235,8 +235,14 @@ namespace Tools
             {
                 HttpWebRequest request = data.request;
                 Stream postStream = request.EndGetRequestStream(asynchronousResult);
-                postStream.Write(data._contentRequestBytes, 0, data._contentRequestBytes.Length);
-                postStream.Close();
+                try
+                {
+                    postStream.Write(data._contentRequestBytes, 0, data._contentRequestBytes.Length);
+                }
+                finally
+                {
+                    postStream.Close();
+                }
 
                 request.BeginGetResponse(new AsyncCallback(GetResponseCallback), data);
             }
@@ -263,10 +269,17 @@ namespace Tools
 
                 Stream streamResponse = response.GetResponseStream();
                 StreamReader streamRead = new StreamReader(streamResponse);
-                string responseString = streamRead.ReadToEnd();
-                streamResponse.Close();
-                streamRead.Close();
-                response.Close();
+                string responseString;
+                try
+                {
+                    responseString = streamRead.ReadToEnd();
+                }
+                finally
+                {
+                    streamResponse.Close();
+                    streamRead.Close();
+                    response.Close();
+                }
 
                 var resTwitPic = RSPXMLParser(responseString);
 
