@@ -48,6 +48,7 @@ namespace CustomLockScreen.Tests
 
             User.Type("tbSearchPattern", "broken");
             Assert.Equal("?", Size(Results().Single()));
+            Assert.Single(((Grid)User.Find("ContentPanel")).RowDefinitions);
             // typed without waiting for its answer: a newer search replaces it
             var box = (TextBox)User.Find("tbSearchPattern");
             box.Text = "background";

@@ -98,6 +98,7 @@ namespace CustomLockScreen
         private void OnTextInput(object sender, TextCompositionEventArgs e)
         {
             ContentPanel.Children.Clear();
+            ContentPanel.RowDefinitions.Clear();
             if (tbSearchPattern.Text.Length > 0)
             {
                 requestOffset = 0;
